@@ -1,5 +1,4 @@
 using UnityEngine;
-using MelriTro;
 
 public class ReNamePnl : Pnl
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MelriTro;
 
 /// <summary>
 /// Row of up to three hero skins. Each one gets its own offscreen model display bound to a UI
