@@ -114,9 +114,8 @@ public class PlayInfo
 
     public void SaveInfo()
     {
-        // Nothing is saved without a name. heros must be set, or the next line throws
-        // NullReferenceException.
-        if (string.IsNullOrEmpty (PlayName)) 
+        // Nothing is saved without a name and a hero.
+        if (string.IsNullOrEmpty (PlayName) || heros == null) 
         {
             return;
         }
