@@ -80,11 +80,14 @@ static class Program
         if (PlayerControl.Instance != null && PlayerControl.Instance.follow != null)
         {
             Vector3 avatar = PlayerControl.Instance.follow.transform.position;
-            Console.WriteLine("map: avatar " + PlayerControl.Instance.follow.gameObject.name);
+            GameObject pointer = HostInput.OpenPanels().Any(p => p is MainPnl) ? HostInput.Find("MainUI/pointer") : null;
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "map: avatar {0} camera yaw {1:F1}{2}",
+                PlayerControl.Instance.follow.gameObject.name, PlayerControl.Instance.transform.eulerAngles.y,
+                pointer == null ? "" : string.Format(CultureInfo.InvariantCulture, " pointer {0:F1}", pointer.transform.eulerAngles.z)));
             foreach (Entity entity in HostInput.Entities())
             {
-                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} {1} {2:F1}", entity.rayType,
-                    HostInput.EntityName(entity), Vector3.Distance(entity.transform.position, avatar)));
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} {1} {2:F1} at {3}", entity.rayType,
+                    HostInput.EntityName(entity), Vector3.Distance(entity.transform.position, avatar), entity.transform.position));
             }
         }
     }

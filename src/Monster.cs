@@ -31,7 +31,7 @@ public class Monster : Entity
             return;
         }
 
-        if (HerosControl.Instance.challengeTimes > 3)
+        if (HerosControl.Instance.challengeTimes >= 3)
         {
             PnlMgr.Instance.Open(UIPnlName.DialogUI, "3 Challenge Times in a day");
             return;
