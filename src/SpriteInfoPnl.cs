@@ -124,8 +124,8 @@ public class SpriteInfoPnl : Pnl
     {
         this.lv = lv;
         this.cfgSprite = cfgSprite;
-        // At max level there is no lv+1 entry and the later reads of sLevelUpnextCfg would fail.
-        sLevelUpnextCfg = ConfigMgr.Instance.GetCfgSpriteLevelUpBySpriteIdAndLevel(cfgSprite.id, lv+1);
+        // At max level there is no lv+1 entry, so the current level's entry is used, as TeamItem does.
+        sLevelUpnextCfg = ConfigMgr.Instance.GetCfgSpriteLevelUpBySpriteIdAndLevel(cfgSprite.id, lv+1) ?? ConfigMgr.Instance.GetCfgSpriteLevelUpBySpriteIdAndLevel(cfgSprite.id, lv);
 
         CfgSpriteLevelUp currLevelUpCfg = ConfigMgr.Instance.GetCfgSpriteLevelUpBySpriteIdAndLevel(cfgSprite.id, lv);
 
