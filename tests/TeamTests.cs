@@ -8,6 +8,7 @@ public class TeamTests
     internal static void Map(params int[] caught)
     {
         Game.Boot();
+        UnityEngine.Random.InitState(1);
         PlayInfo.Instance.SaveName("Ann");
         PlayInfo.Instance.heros = ConfigMgr.Instance.GetCfgHeros(1);
         foreach (int id in caught)
