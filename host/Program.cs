@@ -77,6 +77,8 @@ static class Program
                 .Select(l => l.gameObject.name + "=\"" + l.text + "\"");
             Console.WriteLine("[" + HostInput.Bare(pnl.gameObject.name) + "] " + string.Join(" ", texts));
         }
+        AudioSource music = StandIn.All<AudioSource>().FirstOrDefault(a => a.loop);
+        if (music != null) Console.WriteLine("music: " + (music.isPlaying ? music.clip.name : "stopped"));
         if (PlayerControl.Instance != null && PlayerControl.Instance.follow != null)
         {
             Vector3 avatar = PlayerControl.Instance.follow.transform.position;
