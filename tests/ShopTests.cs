@@ -6,7 +6,7 @@ using Xunit;
 public class ShopTests
 {
     // A named player with a hero, on the map.
-    static void OnMap(string name = "Ann")
+    internal static void OnMap(string name = "Ann")
     {
         Game.Boot();
         PlayInfo.Instance.SaveName(name);
