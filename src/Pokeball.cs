@@ -27,8 +27,8 @@ public class Pokeball : MonoBehaviour
             return;
         }
         Camera cam = Collect.Instance.gyroCamera;
-        // No throw without a ball.
-        if (Input.GetMouseButtonDown(0) && PlayInfo.Instance.boxNum > 0)
+        // No throw without a ball, nor while a catch holds it.
+        if (Input.GetMouseButtonDown(0) && PlayInfo.Instance.boxNum > 0 && !isNotReset)
         {
             // The creature is on layer Ball too, so the nearest hit must be this ball.
             RaycastHit hit;
