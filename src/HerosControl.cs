@@ -14,7 +14,6 @@ public class HerosControl : MonoBehaviour
 
     private GameObject avatar;
     private bool isLoaded;
-    private bool isLoading;
     private List<Entity> entityList = new List<Entity>();
     private Dictionary<Entity, GameObject> nameDic = new Dictionary<Entity, GameObject>();
 
@@ -58,21 +57,10 @@ public class HerosControl : MonoBehaviour
             CreateStartModels();
             return;
         }
-        // Saving waits until all are back; an entry that fails to load is dropped.
-        isLoading = true;
         foreach (string info in entities.Split('|'))
         {
-            try
-            {
-                Entity.LoadEntity(info);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
+            Entity.LoadEntity(info);
         }
-        isLoading = false;
-        SaveEntities();
     }
 
     // A new map: 3 dinosaurs in reach, 1 out of reach, a trainer and a lure box.
@@ -174,10 +162,6 @@ public class HerosControl : MonoBehaviour
 
     void SaveEntities()
     {
-        if (isLoading)
-        {
-            return;
-        }
         List<string> infos = new List<string>();
         for (int i = 0; i < entityList.Count; i++)
         {

@@ -200,7 +200,7 @@ public class MapTests
     }
 
     [Fact]
-    public void EntityStringsRoundTripAndABadOneIsDroppedOnLoad()
+    public void EntityStringsRoundTrip()
     {
         OnMap();
         Entity pet = Put(RayType.Pet, 4, 1.5f, -2.5f);
@@ -212,11 +212,5 @@ public class MapTests
             Assert.Equal(info.Split('_')[0], back.GetType().Name);
         }
         Assert.Null(Entity.LoadEntity("Ghost_1_(0.0, 0.0, 0.0)"));
-
-        PlayerPrefs.SetString("Ann_entities", "Pet_99_(0.0, 0.0, 0.0)|Monster_2_(5.0, 0.0, 6.0)");
-        Game.Restart();
-        Game.Click("LoadingUI/clickObj");
-        Assert.Equal(new[] { "Monster_2_(5.0, 0.0, 6.0)" }, Entities().Select(e => e.ParseEntity()));
-        Assert.Equal("Monster_2_(5.0, 0.0, 6.0)", PlayerPrefs.GetString("Ann_entities"));
     }
 }
