@@ -74,7 +74,7 @@ public class UIScrollView : MonoBehaviour
 public class UIGrid : MonoBehaviour
 {
     public bool repositionNow;
-    public float cellWidth = 200f, cellHeight = 200f;
+    public float cellHeight = 200f;
 
     void Update() { if (repositionNow) Reposition(); }
 

@@ -26,7 +26,6 @@ namespace UnityEngine
         // Stops a running coroutine started with this very enumerator; a fresh one matches nothing.
         public void StopCoroutine(IEnumerator routine) => StandIn.StopCoroutines(this, routine);
 
-        public void StopAllCoroutines() => StandIn.StopCoroutines(this, null);
     }
 
     public class YieldInstruction { }

@@ -24,7 +24,6 @@ namespace UnityEngine
             set { if (this is Component c) c.gameObject.objName = value; else objName = value; }
         }
 
-        public int GetInstanceID() => id;
         public override int GetHashCode() => id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override string ToString() => name + " (" + GetType().FullName + ")";

@@ -101,7 +101,6 @@ namespace UnityEngine
         }
 
         public void Sleep() { v = accel = Vector3.zero; sleeping = true; }
-        public void WakeUp() { sleeping = false; }
 
         internal void Step(float dt)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         bool own; // materials already copied for this renderer, as Unity's .material does
 
         public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set => mats = new[] { value }; }
-        public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
         public Material material { get { var m = materials; return m.Length > 0 ? m[0] : null; } set => materials = new[] { value }; }
 
         public Material[] materials
@@ -31,9 +30,7 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        Mesh m;
-        public Mesh mesh { get => m; set => m = value; }
-        public Mesh sharedMesh { get => m; set => m = value; }
+        public Mesh mesh;
     }
 
     public class Shader : Object
@@ -170,14 +167,13 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute;
-        public float volume = 1f;
+        public bool loop;
         public readonly List<string> played = new List<string>();
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        public void PlayOneShot(AudioClip clip)
         {
             if (clip != null) played.Add(clip.name);
         }
