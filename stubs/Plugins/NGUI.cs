@@ -135,15 +135,5 @@ public static class NGUITools
     }
 }
 
-public class SpinWithMouse : MonoBehaviour
-{
-    public Transform target;
-    public float speed = 1f;
-
-    // NGUI sends OnDrag to the dragged object: turn the target about the up axis.
-    void OnDrag(Vector2 delta)
-    {
-        Transform t = target != null ? target : transform;
-        t.localRotation = Quaternion.Euler(0f, -0.5f * delta.x * speed, 0f) * t.localRotation;
-    }
-}
+// The game only adds it to the profile's hero model; dragging it is NGUI's.
+public class SpinWithMouse : MonoBehaviour { }

@@ -120,15 +120,14 @@ namespace UnityEngine
         // "A/B/C": an active scene object named C whose parent is B whose parent is A, at any depth.
         public static GameObject Find(string name)
         {
-            bool rooted = name.StartsWith("/");
-            string[] parts = name.Trim('/').Split('/');
+            string[] parts = name.Split('/');
             foreach (var g in sceneObjects)
             {
                 if (g.destroyed || !g.activeInHierarchy) continue;
                 Transform t = g.transform;
                 int i = parts.Length - 1;
                 while (i >= 0 && t != null && t.gameObject.objName == parts[i]) { t = t.parentT; i--; }
-                if (i < 0 && (!rooted || t == null)) return g;
+                if (i < 0) return g;
             }
             return null;
         }
@@ -148,8 +147,6 @@ namespace UnityEngine
             }
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
     }
 
     public class Component : Object
@@ -160,10 +157,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component

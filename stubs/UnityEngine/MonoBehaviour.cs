@@ -42,11 +42,9 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, endOfFrame;
         internal int frame;         // resumes no earlier than this frame
         internal double until;      // nor before this time (WaitForSeconds)
-        internal Coroutine waitFor; // nor before this one ends
         internal Coroutine() { }
     }
 

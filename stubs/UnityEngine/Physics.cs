@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0 }
 
     public struct Ray
     {
@@ -80,9 +80,9 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public float mass = 1f, drag;
+        public float mass = 1f;
         public bool useGravity = true, isKinematic;
-        Vector3 v, accel; // accel: from Force/Acceleration, applied over the next step
+        Vector3 v, accel; // from AddForce, applied over the next step
         bool sleeping;
 
         public Vector3 velocity { get => v; set { v = value; sleeping = false; } }
@@ -91,13 +91,7 @@ namespace UnityEngine
         {
             if (isKinematic) return;
             sleeping = false;
-            switch (mode)
-            {
-                case ForceMode.Force: accel += force / mass; break;
-                case ForceMode.Acceleration: accel += force; break;
-                case ForceMode.Impulse: v += force / mass; break;
-                default: v += force; break;
-            }
+            accel += force / mass;
         }
 
         public void Sleep() { v = accel = Vector3.zero; sleeping = true; }
@@ -108,7 +102,6 @@ namespace UnityEngine
             if (useGravity) v += Physics.gravity * dt;
             v += accel * dt;
             accel = Vector3.zero;
-            if (drag > 0) v *= Mathf.Clamp01(1f - drag * dt);
             transform.position += v * dt;
         }
     }

@@ -68,14 +68,12 @@ namespace UnityEngine
         public int height { get; set; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture2D : Texture
     {
         readonly byte[] px; // RGBA, rows from the bottom
         public TextureFormat format { get; }
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
@@ -160,7 +158,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public WebCamTexture(int requestedWidth, int requestedHeight) { width = requestedWidth; height = requestedHeight; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     // Keeps what it plays: clip and isPlaying for music, the names of one-shot clips in played.

@@ -123,7 +123,6 @@ namespace UnityEngine
                 return null;
             }
             var c = new Coroutine { owner = mb, root = routine };
-            c.stack.Push(routine);
             routines.Add(c);
             Advance(c);
             return c;
@@ -147,34 +146,22 @@ namespace UnityEngine
             {
                 if (c.done || c.endOfFrame != endOfFrame) continue;
                 if (Object.Dead(c.owner) || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
-                if (frame < c.frame || time + 1e-5 < c.until || (c.waitFor != null && !c.waitFor.done)) continue;
+                if (frame < c.frame || time + 1e-5 < c.until) continue;
                 Advance(c);
             }
         }
 
+        // The game yields null, WaitForSeconds and WaitForEndOfFrame.
         static void Advance(Coroutine c)
         {
-            while (!c.done)
-            {
-                var e = c.stack.Peek();
-                bool more;
-                try { more = e.MoveNext(); }
-                catch (Exception ex) { Debug.LogException(ex); c.done = true; return; }
-                if (!more)
-                {
-                    c.stack.Pop();
-                    if (c.stack.Count == 0) c.done = true;
-                    continue;
-                }
-                object y = e.Current;
-                if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
-                c.frame = frame + 1;
-                c.until = y is WaitForSeconds w ? time + w.seconds : 0;
-                c.endOfFrame = y is WaitForEndOfFrame;
-                if (c.endOfFrame) c.frame = frame;
-                c.waitFor = y as Coroutine;
-                return;
-            }
+            bool more;
+            try { more = c.root.MoveNext(); }
+            catch (Exception ex) { Debug.LogException(ex); c.done = true; return; }
+            if (!more) { c.done = true; return; }
+            object y = c.root.Current;
+            c.endOfFrame = y is WaitForEndOfFrame;
+            c.frame = c.endOfFrame ? frame : frame + 1;
+            c.until = y is WaitForSeconds w ? time + w.seconds : 0;
         }
     }
 }

@@ -31,9 +31,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -47,12 +44,10 @@ namespace UnityEngine
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
 
-
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
         // Setting the parent keeps the world pose, like SetParent(p, true).
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -76,7 +71,6 @@ namespace UnityEngine
         internal void Attach(Transform p) { parentT = p; p.children.Add(this); }
         internal void Detach() { parentT?.children.Remove(this); parentT = null; }
 
-        public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
