@@ -73,7 +73,7 @@ public static class HostInput
     public static void Type(string path, string text)
     {
         GameObject go = Find(path);
-        go.SendMessage("OnClick");
+        go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         go.GetComponent<UIInput>().value = text;
     }
 
