@@ -98,7 +98,6 @@ namespace UnityEngine
         public static LocationService location { get; } = new LocationService();
         public static Vector3 mousePosition => pos;
         public static bool GetMouseButtonDown(int button) => button == 0 && held && !wasHeld;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonUp(int button) => button == 0 && !held && wasHeld;
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
@@ -156,8 +155,6 @@ namespace UnityEngine
             Data.TryGetValue(key, out var v) && v.Item1 == 's' ? v.Item2 : defaultValue;
 
         public static void SetString(string key, string value) => Set(key, 's', value ?? "");
-
-        public static void DeleteAll() { Data.Clear(); Save(); }
 
         static void Set(string key, char type, string value) { Data[key] = (type, value); Save(); }
 
