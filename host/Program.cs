@@ -10,7 +10,6 @@ static class Program
 {
     static void Main()
     {
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         StandIn.Boot(typeof(GameMgr).Assembly);
         StandIn.Wait(0.5f);
         Print();

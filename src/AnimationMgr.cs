@@ -10,6 +10,7 @@ public class AnimationMgr : MonoBehaviour
 {
     private Animator mAnimator;
     private RuntimeAnimatorController 默认待机动画;
+    private Coroutine resetCoroutine;
 
     public RuntimeAnimatorController 开心动画;
     public RuntimeAnimatorController 悲伤动画;
@@ -23,8 +24,8 @@ public class AnimationMgr : MonoBehaviour
     {
         mAnimator = GetComponent<Animator>();
         默认待机动画 =mAnimator.runtimeAnimatorController;
-        // Static, so every AnimationMgr shares the value from whichever instance started last. The
-        // attack controller needs at least one clip.
+        // Static, so every AnimationMgr shares the value from whichever instance started last; the
+        // timed reset uses this instance's own clip. The attack controller needs at least one clip.
         AnimationMgr.攻击动画时长 = 攻击动画.animationClips[0].length;
     }
 
@@ -32,7 +33,7 @@ public class AnimationMgr : MonoBehaviour
     {
         mAnimator.runtimeAnimatorController = 攻击动画;
         // Attack is one-shot: after one clip length the captured idle controller is put back.
-        StartCoroutine(Reset(AnimationMgr.攻击动画时长));
+        resetCoroutine = StartCoroutine(Reset(攻击动画.animationClips[0].length));
     }
 
     public void PlayIdle()
@@ -49,13 +50,15 @@ public class AnimationMgr : MonoBehaviour
     public void PlayHappyLoop()
     {
         mAnimator.runtimeAnimatorController = 开心动画;
-        StopCoroutine(Reset(mAnimator.GetCurrentAnimatorStateInfo(0).length));
+        if (resetCoroutine != null)
+            StopCoroutine(resetCoroutine);
     }
 
     public void PlaySad()
     {
         mAnimator.runtimeAnimatorController = 悲伤动画;
-        StopCoroutine(Reset(mAnimator.GetCurrentAnimatorStateInfo(0).length));
+        if (resetCoroutine != null)
+            StopCoroutine(resetCoroutine);
     }
 
     /// <summary>

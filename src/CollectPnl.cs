@@ -161,10 +161,11 @@ public class CollectPnl : Pnl
     void OnClickCapture(GameObject obj)
     {
         SoundMgr.Instance.PlayBtnSound();
-        // Blocks a new screenshot while the fly-away animation from the previous one is still
-        // playing.
+        // Blocks a new screenshot while the previous one is being taken or its fly-away animation
+        // is still playing.
         if (IsCapture)
             return;
+        IsCapture = true;
         StartCoroutine(CaptureScreenshot2());
     }
     void OnClickWatch(GameObject obj)
@@ -264,9 +265,6 @@ public class CollectPnl : Pnl
         tp.duration = 1f;
         tp.to = new Vector3(444, -860, -1000);
         tp.PlayForward();
-        // IsCapture is raised only after the file is written, so taps during the capture frames
-        // are still accepted.
-        IsCapture = true;
         yield return new WaitForSeconds(1f);
         // Hides the preview and removes the tweens, so the next capture adds fresh ones and never
         // stacks them.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 ///模型抽象类
@@ -19,8 +20,8 @@ public class Entity: MonoBehaviour
 
     public virtual string  ParseEntity()
     {
-        // Gives a string such as "Monster_5_(1.0, 0.0, 2.0)".
-        return rayType.ToString() + "_" + cfg.id + "_" +  transform.position.ToString();
+        // Gives a string such as "Monster_5_(1.25, 0, 2)", with every digit kept.
+        return rayType.ToString() + "_" + cfg.id + "_" +  transform.position.ToString("R");
     }
 
     public static Entity LoadEntity(string entityInfo, bool isCreateModel = true)
@@ -29,7 +30,7 @@ public class Entity: MonoBehaviour
         string[] entityStr = entityInfo.Split('_');
         // The parentheses are stripped and the rest is split on ',' to read x, y and z.
         string[] posStr = entityStr[2].Replace("(", string.Empty).Replace(")", string.Empty).Split(',');
-        Vector3 pos = new Vector3(float.Parse(posStr[0]), float.Parse(posStr[1]), float.Parse(posStr[2]));
+        Vector3 pos = new Vector3(float.Parse(posStr[0], CultureInfo.InvariantCulture), float.Parse(posStr[1], CultureInfo.InvariantCulture), float.Parse(posStr[2], CultureInfo.InvariantCulture));
 
         Entity entity = null;
         if (entityStr[0] == (RayType.Monster).ToString())

@@ -142,7 +142,7 @@ public class PlayInfo
     {
         if (spriteDatas.ContainsKey (cfgSprite.id))
         {
-            spriteDatas[cfgSprite.id].spriteCount++;
+            spriteDatas[cfgSprite.id].spriteCount += num;
         }else{
             spriteDatas.Add (cfgSprite.id, SpriteData.CreateSpriteData (cfgSprite));    
         }

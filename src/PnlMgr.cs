@@ -144,12 +144,13 @@ public class PnlMgr
     public void OnClose(string name, bool isNext = false)
     {
         // Reopens the entry just after name, which is the panel opened before it. That entry is
-        // removed because Open pushes it to the front again.
+        // removed because Open pushes it to the front again, and name is removed as it closes.
         int index = pnlList.IndexOf(name);
         if (index > -1 && index + 1 < pnlList.Count)
         {
             string uiName = pnlList[index + 1];
             pnlList.RemoveAt(index + 1);
+            pnlList.RemoveAt(index);
             this.Close(name);
             this.Open(uiName, isNext);
         }

@@ -291,6 +291,7 @@ public class PvpPnl : Pnl
             // A loss costs 10 trophies and a win gives 20 trophies and 100 potions; neither total
             // is clamped, so trophies can go below zero.
             PlayInfo.Instance.cup -= 10;
+            cup.text = PlayInfo.Instance.cup.ToString();
 
             for (int i = 0; i < teamInfos1.Count; i++)
             {
@@ -338,7 +339,7 @@ public class PvpPnl : Pnl
     {
         for (int i = 0; i < teamInfos.Count; i++)
         {
-            if (!teamInfos[i].isDeath)
+            if (teamInfos[i].CanFight)
                 return false;
         }
         return true;
@@ -478,8 +479,9 @@ public class PvpPnl : Pnl
 
         public void RefreshShow()
         {
-            // petEffect is created only in SetData, so this requires SetData to have run on the
-            // slot first.
+            // petEffect is created only in SetData, so a hidden slot is skipped.
+            if (isFree)
+                return;
             petEffect.transform.localPosition = Vector3.zero;
             petEffect.SetActive(false);
         }
@@ -487,7 +489,10 @@ public class PvpPnl : Pnl
         public void Damage()
         {
             // Example: 30 hp left out of a maximum of 120 gives 0.25. Overkill leaves hp negative,
-            // which gives a negative fill.
+            // which gives a negative fill. A hidden slot may never have had SetData, so it is
+            // skipped.
+            if (isFree)
+                return;
             hpAmount.fillAmount = (float)hp / (float)cfgSpriteLevelUp.hp;
             if (hp <= 0)
             {
@@ -567,9 +572,9 @@ public class PvpPnl : Pnl
                 return;
 
             int damage = attackSprite.attack;
-            // Range(0,100) gives 0 to 99 and the test uses <=, so specialDamagePer = 0 still hits
-            // 1 time in 100, and 99 or above always hits.
-            if(UnityEngine.Random.Range(0,100)<=attackSprite.specialDamagePer)
+            // Range(0,100) gives 0 to 99, so specialDamagePer is the chance in percent: 0 never
+            // hits and 100 always hits.
+            if(UnityEngine.Random.Range(0,100)<attackSprite.specialDamagePer)
             {
                 damage += attackSprite.specialDamage;
             }
@@ -603,7 +608,8 @@ public class PvpPnl : Pnl
             itemObj.SetActive(true);
 
             // The pet model is reused when the prefab name matches, which avoids instantiating it
-            // again; it is only reparented, because a result screen may have moved it.
+            // again; it is reparented and put back in its pose, because a result screen may have
+            // moved it.
             if (pet == null || spriteData.cfgSprite.preName != pet.name)
             {
                 if (pet != null )
@@ -616,6 +622,8 @@ public class PvpPnl : Pnl
             else
             {
                 pet.transform.parent = model.transform;
+                pet.transform.localPosition = spriteData.cfgSprite.fireOffset1;
+                pet.transform.localRotation = Quaternion.Euler(spriteData.cfgSprite.topAngleE, spriteData.cfgSprite.fireAngle1, 0);
             }
 
             // attribute is 1 to 3 and indexes effects as attribute - 1, so effects must hold at

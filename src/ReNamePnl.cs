@@ -61,8 +61,6 @@ public class ReNamePnl : Pnl
     void OnClickExitBtn(GameObject obj)
     {
         SoundMgr.Instance.PlayBtnSound();
-        // PlayBtnSound is called twice here, unlike the other handlers, which call it once.
-        SoundMgr.Instance.PlayBtnSound();
         PnlMgr.Instance.Open(UIPnlName.LoadingUI);
 
         Close();

@@ -129,10 +129,10 @@ public class TeamItem : MonoBehaviour
                 {
                     case 1://普通
                         rareName = "common"; break;
-                    case 2://史诗
-                        rareName = "epic"; break;
-                    case 3://稀有
+                    case 2://稀有
                         rareName = "rare"; break;
+                    case 3://史诗
+                        rareName = "epic"; break;
                 }
 
                 rare.spriteName = rareName;

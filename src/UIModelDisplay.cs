@@ -75,7 +75,8 @@ public class UIModelDisplay
 
     #region Clear
     /// <summary>
-    /// Models are destroyed before the root that parents them.
+    /// Models are destroyed before the root that parents them; the camera's RenderTexture is
+    /// released with them.
     /// </summary>
     public void Clear()
     {
@@ -83,6 +84,7 @@ public class UIModelDisplay
         {
             GameObject.Destroy(p.Value);
         }
+        GameObject.Destroy(camera.targetTexture);
 
         GameObject.Destroy(root);
         modelList.Clear();

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class WebcamManager : MonoBehaviour {
 
+    private WebCamTexture tex;
+
     private void Start()
     {
         // Only checks for camera permission and never requests it.
@@ -11,7 +13,7 @@ public class WebcamManager : MonoBehaviour {
 
             // Uses the first rear-facing device. With none, deviceName stays unset and the default
             // camera is used.
-            WebCamTexture tex = new WebCamTexture(1920, 1080);
+            tex = new WebCamTexture(1920, 1080);
             int index = 0;
             for (; index < WebCamTexture.devices.Length; index++)
             {
@@ -30,5 +32,11 @@ public class WebcamManager : MonoBehaviour {
             gameObject.SetActive(false);
             PnlMgr.Instance.Open(UIPnlName.DialogUI, new object[] { "请确认游戏开启了摄像机权限" });
         }
+    }
+
+    private void OnDestroy()
+    {
+        if (tex != null)
+            tex.Stop();
     }
 }

@@ -74,7 +74,7 @@ public class BattleTests
         target.Damage();
         Assert.Equal(0.8f, target.hpAmount.fillAmount, 3);
 
-        target.Attack(Hit(21, 99));
+        target.Attack(Hit(21, 100));
         target.Damage();
         Assert.Equal(0.4f, target.hpAmount.fillAmount, 3);
         Assert.False(target.isDeath);
@@ -137,5 +137,34 @@ public class BattleTests
 
         Assert.True(PvpPnl.Instance.loseObj.activeSelf);
         Assert.Equal(new[] { 200, 100 }, new[] { PlayInfo.Instance.cup, PlayInfo.Instance.yaoshui });
+    }
+
+    [Fact]
+    public void TwoAgainstTwoLeavesTheHiddenSlotsOutAndEnds()
+    {
+        TeamTests.Map(1, 2);
+        PlayInfo.Instance.ChangeSprite(1, 1);
+        PlayInfo.Instance.ChangeSprite(2, 2);
+        PnlMgr.Instance.Open(UIPnlName.PvpUI, new CfgMonsters { name = "Trainer Two", spritesInfo = "1_1;2_1" });
+        StandIn.Wait(0.5f);
+        Slots(2)[0].isDeath = Slots(2)[1].isDeath = true;
+
+        Game.Click("PvpUI/FightBtn", 5);
+
+        Assert.True(PvpPnl.Instance.winObj.activeSelf);
+    }
+
+    [Fact]
+    public void AWinsHappyLoopOutlastsAPendingAttackReset()
+    {
+        Team();
+        AgainstAnn();
+        AnimationMgr anim = Slots(1)[0].pet.GetComponent<AnimationMgr>();
+
+        anim.PlayFighting();
+        anim.PlayHappyLoop();
+        StandIn.Wait(AnimationMgr.攻击动画时长 + 0.5f);
+
+        Assert.Equal(anim.开心动画, anim.GetComponent<Animator>().runtimeAnimatorController);
     }
 }

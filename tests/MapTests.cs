@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -204,8 +205,11 @@ public class MapTests
     {
         OnMap();
         Entity pet = Put(RayType.Pet, 4, 1.5f, -2.5f);
-        Assert.Equal("Pet_4_(1.5, 0.0, -2.5)", pet.ParseEntity());
-        foreach (string info in new[] { "Pet_4_(1.5, 0.0, -2.5)", "Monster_3_(-7.0, 0.0, 12.0)", "Player_1_(3.0, 0.0, 4.0)" })
+        Assert.Equal("Pet_4_(1.5, 0, -2.5)", pet.ParseEntity());
+        // Saves read the same on a device whose decimal separator is a comma, also in the older form.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Assert.Equal(new Vector3(1.5f, 0, -2.5f), Entity.LoadEntity("Pet_4_(1.5, 0.0, -2.5)").transform.position);
+        foreach (string info in new[] { "Pet_4_(1.5, 0, -2.5)", "Monster_3_(-7, 0, 12)", "Player_1_(3, 0, 4)" })
         {
             Entity back = Entity.LoadEntity(info);
             Assert.Equal(info, back.ParseEntity());

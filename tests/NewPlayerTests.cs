@@ -190,9 +190,10 @@ public class NewPlayerTests
         Game.Click("SkinInfoUI/skinBtn");
         Assert.True(first.activeInHierarchy && camera.enabled);
 
+        Texture texture = camera.targetTexture;
         Game.Click("SelectSkinUI/exitbtn");
         Assert.Equal(new[] { "SkinInfoUI" }, Game.OpenPanels());
-        Assert.True(first == null && Display("Hero1") == null);
+        Assert.True(first == null && Display("Hero1") == null && texture == null);
 
         Game.Click("SkinInfoUI/skinBtn");
         GameObject again = Display("Hero1");

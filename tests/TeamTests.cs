@@ -65,6 +65,8 @@ public class TeamTests
 
         Assert.Equal("Stegosaurus", Game.Text("BattleTeamUI/battleTeamObj/Item1/rareName"));
         Assert.Equal("Triceratops", Game.Text("BattleTeamUI/battleTeamObj/Item3/rareName"));
+        // Brachiosaurus is type 2, rare, as everywhere else.
+        Assert.Equal("rare", HostInput.Find("BattleTeamUI/caughtObj/Item2/rare").GetComponent<UISprite>().spriteName);
         Assert.Throws<System.ArgumentException>(() => HostInput.Find("BattleTeamUI/battleTeamObj/Item2"));
 
         Change("caughtObj/Item1");

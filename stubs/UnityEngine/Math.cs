@@ -59,6 +59,7 @@ namespace UnityEngine
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         internal static string F(float f) { var s = f.ToString("F1", CultureInfo.InvariantCulture); return s == "-0.0" ? "0.0" : s; }
         public override string ToString() => "(" + F(x) + ", " + F(y) + ", " + F(z) + ")";
+        public string ToString(string format) => "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ", " + z.ToString(format, CultureInfo.InvariantCulture) + ")";
     }
 
     public struct Quaternion

@@ -23,9 +23,6 @@ namespace UnityEngine
             if (routine != null) routine.done = true;
         }
 
-        // Stops a running coroutine started with this very enumerator; a fresh one matches nothing.
-        public void StopCoroutine(IEnumerator routine) => StandIn.StopCoroutines(this, routine);
-
     }
 
     public class YieldInstruction { }

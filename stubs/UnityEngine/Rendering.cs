@@ -158,6 +158,7 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public WebCamTexture(int requestedWidth, int requestedHeight) { width = requestedWidth; height = requestedHeight; }
         public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
     }
 
     // Keeps what it plays: clip and isPlaying for music, the names of one-shot clips in played.
@@ -176,21 +177,9 @@ namespace UnityEngine
         }
     }
 
-    public struct AnimatorStateInfo
-    {
-        public float length { get; internal set; }
-    }
-
-    // Reports the current controller's first clip length as the state's length.
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            var c = runtimeAnimatorController;
-            return new AnimatorStateInfo { length = c != null && c.animationClips.Length > 0 ? c.animationClips[0].length : 0 };
-        }
     }
 
     // Keeps what it would draw in this frame's OnGUI pass.

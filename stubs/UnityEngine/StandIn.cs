@@ -128,12 +128,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour mb, IEnumerator routine)
-        {
-            foreach (var c in routines)
-                if (ReferenceEquals(c.owner, mb) && (routine == null || ReferenceEquals(c.root, routine))) c.done = true;
-        }
-
         internal static void StopInactiveCoroutines()
         {
             foreach (var c in routines)
