@@ -178,11 +178,11 @@ public class CollectPnl : Pnl
             AppodealAds.Unity.Api.Appodeal.show(128);
             PlayInfo.Instance.AddBoxNum(3);
             PnlMgr.Instance.Open(UIPnlName.DialogUI, "Ball + 3");
+            // The watch button is hidden and the ball is shown only once an ad gave the balls.
+            watchObj.SetActive(false);
+            collect.pokeball.gameObject.SetActive(true);
         }
         boxNum.text = PlayInfo.Instance.boxNum.ToString();
-        // The watch button is hidden and the ball is shown even when no ad was loaded.
-        watchObj.SetActive(false);
-        collect.pokeball.gameObject.SetActive(true);
     }
     void OnClickExitBtn(GameObject obj)
     {
