@@ -155,10 +155,9 @@ namespace UnityEngine
     {
         public static WebCamDevice[] devices => new WebCamDevice[0];
         public string deviceName { get; set; } = "";
-        public bool isPlaying { get; private set; }
         public WebCamTexture(int requestedWidth, int requestedHeight) { width = requestedWidth; height = requestedHeight; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     // Keeps what it plays: clip and isPlaying for music, the names of one-shot clips in played.
