@@ -173,9 +173,9 @@ public class CollectPnl : Pnl
         SoundMgr.Instance.PlayBtnSound();
         // The same three-ball ad reward appears in every panel; the balls are granted as soon as
         // show is called, not when the ad finishes.
-        if (AppodealAds.Unity.Api.Appodeal.isLoaded(128))
+        if (AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO))
         {
-            AppodealAds.Unity.Api.Appodeal.show(128);
+            AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO);
             PlayInfo.Instance.AddBoxNum(3);
             PnlMgr.Instance.Open(UIPnlName.DialogUI, "Ball + 3");
             // The watch button is hidden and the ball is shown only once an ad gave the balls.

@@ -127,9 +127,9 @@ public class MainPnl : Pnl
     void OnClickwatchBtn(GameObject obj)
     {
         SoundMgr.Instance.PlayBtnSound();
-        if (AppodealAds.Unity.Api.Appodeal.isLoaded(128))
+        if (AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO))
         {
-            AppodealAds.Unity.Api.Appodeal.show(128);
+            AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO);
             PlayInfo.Instance.AddBoxNum(3);
             PnlMgr.Instance.Open(UIPnlName.DialogUI, "Ball + 3");
         }

@@ -49,12 +49,12 @@ public class ShopItem : MonoBehaviour
         }
         switch (cfgShop.currencyType)
         {
-            // Currency 1 pays out only if an ad of type 128 is loaded; otherwise nothing happens
+            // Currency 1 pays out only if a rewarded video ad is loaded; otherwise nothing happens
             // and no message appears.
             case 1:
-                if (AppodealAds.Unity.Api.Appodeal.isLoaded(128))
+                if (AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO))
                 {
-                    AppodealAds.Unity.Api.Appodeal.show(128);
+                    AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO);
                     PlayInfo.Instance.GoldNum += cfgShop.playCount;
                     // The message always says 10 whatever playCount holds.
                     PnlMgr.Instance.Open(UIPnlName.DialogUI, "Win 10 gold");

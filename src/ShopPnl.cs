@@ -169,11 +169,11 @@ public class ShopPnl : Pnl
     void OnClickGetFreeCubesBtn(GameObject obj)
     {
         SoundMgr.Instance.PlayBtnSound();
-        // As in the gold shop, three balls are granted only when a type 128 ad is loaded;
+        // As in the gold shop, three balls are granted only when a rewarded video ad is loaded;
         // otherwise the click gives no feedback.
-        if (AppodealAds.Unity.Api.Appodeal.isLoaded(128))
+        if (AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO))
         {
-            AppodealAds.Unity.Api.Appodeal.show(128);
+            AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO);
             PlayInfo.Instance.AddBoxNum(3);
             PnlMgr.Instance.Open(UIPnlName.DialogUI, "Ball + 3");
         }
