@@ -160,7 +160,7 @@ public class BattleTeamPnl : Pnl
             int charNum = listSData.Count % 3 != 0 ? listSData.Count / 3 + 1 : listSData.Count / 3;
             for (int i = 0; i < charNum; i++)
             {
-                GameObject temObj = GameObject.Instantiate(battleItemObj) as GameObject;
+                GameObject temObj = GameObject.Instantiate(battleItemObj);
                 temObj.transform.parent = caughtObj.transform;
                 temObj.transform.localPosition = new Vector3(0, offsetY);
                 temObj.transform.localScale = Vector3.one;
@@ -198,7 +198,7 @@ public class BattleTeamPnl : Pnl
             int charNum = pase.Count % 3 != 0 ? pase.Count / 3 + 1 : pase.Count / 3;
             for (int i = 0; i < charNum; i++)
             {
-                GameObject temObj = GameObject.Instantiate(battleItemObj) as GameObject;
+                GameObject temObj = GameObject.Instantiate(battleItemObj);
                 temObj.transform.parent = notCaughtObj.transform;
                 temObj.transform.localScale = Vector3.one;
                 temObj.transform.localPosition = new Vector3(0, offsetY);

@@ -199,9 +199,7 @@ public class CollectPnl : Pnl
         cfgSprites = (CfgSprites)pet.cfg;
         name.text = cfgSprites.name;
         boxNum.text = PlayInfo.Instance.boxNum.ToString();
-        var caught = new Action(Caught);
-        var throwball = new Action(ThrowBall);
-        collect.SetData(pet, caught, throwball);
+        collect.SetData(pet, new Action(Caught), new Action(ThrowBall));
         spModel = CreateModel(cfgSprites.preName, mModel);
         CaughtLable.text = string.Empty;
     }

@@ -46,8 +46,7 @@ public class GyroCamera : MonoBehaviour
         // A 180 degree turn about z, applied to every attitude reading.
         rotFix = new Quaternion(0f, 0f, 1f, 0);
         mNormalize = (gyro.attitude * rotFix).eulerAngles;
-        Vector3 ang = new Vector3(90f, 180f, 0f);
-        camParent.transform.rotation = Quaternion.Euler(ang);
+        camParent.transform.rotation = Quaternion.Euler(90f, 180f, 0f);
         gyroEnabled = true;
     }
 

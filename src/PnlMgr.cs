@@ -76,7 +76,6 @@ public class PnlMgr
 
     public void Close(string name, bool isDestory = false)
     {
-        List<string> UIKeys = new List<string>(this.cacheUIDic.Keys);
         if(cacheUIDic.ContainsKey(name))
         {
             if (isDestory == false)

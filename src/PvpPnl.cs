@@ -493,7 +493,7 @@ public class PvpPnl : Pnl
             // skipped.
             if (isFree)
                 return;
-            hpAmount.fillAmount = (float)hp / (float)cfgSpriteLevelUp.hp;
+            hpAmount.fillAmount = (float)hp / cfgSpriteLevelUp.hp;
             if (hp <= 0)
             {
                 isDeath = true;
@@ -616,7 +616,6 @@ public class PvpPnl : Pnl
                 {
                     Destroy(pet);
                 }
-                pet = null;
                 pet = CreateModel(spriteData.cfgSprite.preName, model, spriteData.cfgSprite.topAngleE, spriteData.cfgSprite.fireAngle1, spriteData.cfgSprite.fireOffset1);
             }
             else
@@ -634,7 +633,6 @@ public class PvpPnl : Pnl
                 {
                     Destroy(petEffect);
                 }
-                petEffect = null;
                 petEffect = CreateEffect(effects[spriteData.cfgSprite.attribute - 1], effect);
             }
 
@@ -699,7 +697,6 @@ public class PvpPnl : Pnl
                 {
                     Destroy(pet);
                 }
-                pet = null;
                 // Enemy models use the M angles and the set-2 fire values, while the player's use
                 // E and set 1, so the two teams face opposite ways.
                 pet = CreateModel(cfgSprite.preName, model, cfgSprite.topAngleM, cfgSprite.fireAngle2, cfgSprite.fireOffset2);
@@ -711,7 +708,6 @@ public class PvpPnl : Pnl
                 {
                     Destroy(petEffect);
                 }
-                petEffect = null;
                 petEffect = CreateEffect(effects[cfgSprite.attribute - 1],effect);
             }
 
@@ -761,13 +757,13 @@ public class PvpPnl : Pnl
             UISpriteData data = sprite.atlas.GetSprite(sprite.spriteName);
             if (data != null)
             {
-                sprite.width = (int)(((float)data.width) * size);
-                sprite.height = (int)(((float)data.height) * size);
+                sprite.width = (int)(data.width * size);
+                sprite.height = (int)(data.height * size);
             }
         }
         GameObject CreateEffect(GameObject effectObj, GameObject parentObj)
         {
-            GameObject goInstance = UnityEngine.Object.Instantiate(effectObj) as GameObject;
+            GameObject goInstance = UnityEngine.Object.Instantiate(effectObj);
             goInstance.transform.parent = parentObj.transform;
             goInstance.transform.localScale = Vector3.one;
             goInstance.name = effectObj.name;
@@ -782,7 +778,7 @@ public class PvpPnl : Pnl
         }
         GameObject CreateModel(string name, GameObject parentObj, int topangle, int angle, Vector3 offset)
         {
-            GameObject goInstance = UnityEngine.Object.Instantiate(ConfigMgr.Instance.GetModel(name)) as GameObject;
+            GameObject goInstance = UnityEngine.Object.Instantiate(ConfigMgr.Instance.GetModel(name));
             // Physics components are removed so the UI model cannot collide or take part in
             // physics.
             if (goInstance.GetComponent<BoxCollider>() != null)

@@ -67,7 +67,7 @@ public class SelectItem : MonoBehaviour
     GameObject CreateModel(CfgHeros hero, GameObject parentObj)
     {
 
-        GameObject goInstance = UnityEngine.Object.Instantiate(ConfigMgr.Instance.GetModel(hero.preName)) as GameObject;
+        GameObject goInstance = UnityEngine.Object.Instantiate(ConfigMgr.Instance.GetModel(hero.preName));
         // The Animator is removed so the skin preview stays in a static pose.
         GameMgr.ChangeShader(goInstance,new Color(0.7058824f,0.7058824f,0.7058824f), "Glow 11/Unity/Self-Illumin/Diffuse", "FenneRoShader/Characters/CharactersTemplateWithNormal");
         if (goInstance.GetComponent<Animator>() != null)

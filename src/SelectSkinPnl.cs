@@ -76,7 +76,7 @@ public class SelectSkinPnl : Pnl
         // last row gets two null slots.
         for (int i = 0; i < herosList.Count; i += 3)
         {
-            GameObject gameObject = GameObject.Instantiate(obj) as GameObject;
+            GameObject gameObject = GameObject.Instantiate(obj);
             gameObject.transform.parent = grid.transform;
             gameObject.transform.localScale = Vector3.one;
 

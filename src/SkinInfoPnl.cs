@@ -70,7 +70,7 @@ public class SkinInfoPnl : Pnl
     }
     void CreateModel(CfgHeros hero, GameObject parentObj)
     {
-        modelObj = GameObject.Instantiate(ConfigMgr.Instance.GetModel(hero.preName)) as GameObject;
+        modelObj = GameObject.Instantiate(ConfigMgr.Instance.GetModel(hero.preName));
         GameMgr.ChangeShader(modelObj, new Color(103f / 255f, 103f / 255f, 103f / 255f), "Glow 11/Unity/Self-Illumin/Diffuse", "FenneRoShader/Characters/CharactersTemplateWithNormal");
         modelObj.transform.parent = parentObj.transform;
         // z of -500 and scale 300 suit the UI camera's units; the model is turned by the hero's

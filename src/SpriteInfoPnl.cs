@@ -102,10 +102,10 @@ public class SpriteInfoPnl : Pnl
         base.SetData(data);
         if (data != null && data.Length > 0)
         {
-            // data[0] is the return panel as an int; data[1] is either owned SpriteData, which
+            // data[0] is the return panel; data[1] is either owned SpriteData, which
             // allows training, or a bare CfgSprites shown at level data[2] with the train area
             // hidden.
-            parentUIPnlName = (UIPnlName)(int)data[0];
+            parentUIPnlName = (UIPnlName)data[0];
             if (data[1] is SpriteData)
             {
                 train_go.SetActive(true);

@@ -17,7 +17,7 @@ namespace Assets
         {
             // Triangulation works on the xz projection, so y values are ignored and verts should
             // trace a single outline.
-            var triangulator = new Triangulator(verts.Select(x => (Vector2)x.ToVector2xz()).ToArray());
+            var triangulator = new Triangulator(verts.Select(x => x.ToVector2xz()).ToArray());
             var mesh = new Mesh();
             var newVerts = verts.Select(x => new Vector3(x.x, 0.2f, x.z)).ToList();
             var triangles = triangulator.Triangulate().ToList();
