@@ -192,10 +192,10 @@ public class BattleTeamPnl : Pnl
         notCaughtObj.transform.localPosition = new Vector3(0, offsetY + caughtObj.transform.localPosition.y);
         // Not-caught rows restart from -60 inside notCaughtObj.
         offsetY = -30 * 2;
-        List<CfgSprites> pase = PlayInfo.Instance.GetNotCaught();
-        if (pase != null && pase.Count > 0)
+        List<CfgSprites> notCaught = PlayInfo.Instance.GetNotCaught();
+        if (notCaught != null && notCaught.Count > 0)
         {
-            int charNum = pase.Count % 3 != 0 ? pase.Count / 3 + 1 : pase.Count / 3;
+            int charNum = notCaught.Count % 3 != 0 ? notCaught.Count / 3 + 1 : notCaught.Count / 3;
             for (int i = 0; i < charNum; i++)
             {
                 GameObject temObj = GameObject.Instantiate(battleItemObj);
@@ -204,13 +204,13 @@ public class BattleTeamPnl : Pnl
                 temObj.transform.localPosition = new Vector3(0, offsetY);
                 TeamItem item = temObj.GetComponent<TeamItem>();
 
-                if (i * 3 + 3 <= pase.Count)
+                if (i * 3 + 3 <= notCaught.Count)
                 {
-                    item.SetData(pase.GetRange(i * 3, 3), 3);
+                    item.SetData(notCaught.GetRange(i * 3, 3), 3);
                 }
                 else
                 {
-                    item.SetData(pase.GetRange(i * 3, pase.Count - i * 3), 3);
+                    item.SetData(notCaught.GetRange(i * 3, notCaught.Count - i * 3), 3);
                 }
                 offsetY -= 456;
                 UIEventListener.Get(temObj).onClick = OnHideSelectItemInfo;

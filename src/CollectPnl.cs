@@ -166,7 +166,7 @@ public class CollectPnl : Pnl
         if (IsCapture)
             return;
         IsCapture = true;
-        StartCoroutine(CaptureScreenshot2());
+        StartCoroutine(CaptureScreenshot());
     }
     void OnClickWatch(GameObject obj)
     {
@@ -236,7 +236,7 @@ public class CollectPnl : Pnl
         boxNum.text = PlayInfo.Instance.boxNum.ToString();
         watchObj.SetActive(PlayInfo.Instance.boxNum <= 0);
     }
-    IEnumerator CaptureScreenshot2()
+    IEnumerator CaptureScreenshot()
     {
         // ReadPixels only captures the finished frame after end of frame, so the wait must come
         // first.

@@ -23,7 +23,7 @@ public class GyroCamera : MonoBehaviour
     private Vector3 eulerAngle = Vector3.zero;
     private Vector3 ang = Vector3.zero;
     //是否获取了偏移值
-    private bool IsRotateAround = false;
+    private bool isOffsetMeasured = false;
 
     private float z = 0;
 
@@ -55,7 +55,7 @@ public class GyroCamera : MonoBehaviour
     {
         //将摄像机和缩放对象归位
         gyroEnabled = false;
-        IsRotateAround = false;
+        isOffsetMeasured = false;
         startY = 0f;
         camParent.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
         camParent.transform.localPosition = new Vector3(0f, 0f, -10);
@@ -78,13 +78,13 @@ public class GyroCamera : MonoBehaviour
 
         // On the first frame after attaching, the gap between the camera's look toward zoomObj and
         // the device attitude is measured once. mModel is then turned about y by that amount.
-        if (!IsRotateAround)
+        if (!isOffsetMeasured)
         {
             angle = (gyro.attitude * rotFix).eulerAngles;
             transform.LookAt(zoomObj);
             eulerAngle = transform.localRotation.eulerAngles;
             angle = eulerAngle - angle;
-            IsRotateAround = true;
+            isOffsetMeasured = true;
             angleX = angle.x;
             angleY = Quaternion.Angle(gyro.attitude * rotFix, transform.localRotation);
             angle.x = ParseAngle(angle.x);

@@ -4,16 +4,16 @@ using UnityEngine;
 
 public class GyroController : MonoBehaviour
 {
-    bool gyinfo;//陀螺仪是否可用
-    Gyroscope go;//陀螺仪
+    bool gyroActive;//陀螺仪是否可用
+    Gyroscope gyro;//陀螺仪
 
     Vector3 initRotation = Vector3.zero;//设备初始角度
 
     System.Collections.IEnumerator OnStart(System.Action delayCall = null)
     {
-        gyinfo = SystemInfo.supportsGyroscope;
-        go = Input.gyro;
-        go.enabled = true;
+        gyroActive = SystemInfo.supportsGyroscope;
+        gyro = Input.gyro;
+        gyro.enabled = true;
         // The one-second wait gives the gyroscope time to report before the starting angle is
         // taken.
         yield return new WaitForSeconds(1);
@@ -33,16 +33,16 @@ public class GyroController : MonoBehaviour
     {
         initRotation = Vector3.zero;
         transform.localRotation = Quaternion.identity;
-        // Clearing gyinfo first stops Update before it reads the nulled gyroscope.
-        gyinfo = false;
-        go = null;
+        // Clearing gyroActive first stops Update before it reads the nulled gyroscope.
+        gyroActive = false;
+        gyro = null;
     }
 
     void Update()
     {
-        if (gyinfo)
+        if (gyroActive)
         {
-            Vector3 target = go.attitude.eulerAngles;
+            Vector3 target = gyro.attitude.eulerAngles;
 
             // Negating x and y converts the device's right-handed attitude into Unity's
             // left-handed space.

@@ -33,7 +33,7 @@ public class SelectItem : MonoBehaviour
 
                 // Each display is offset on x by 20 * row index + 10 * slot, for example row 1,
                 // slot 2 gives x = 40, so the models don't overlap.
-                UIModelDisplayMgr.Instance.CreateUIModelDisplay(cfgHeros[i].preName, 304, 406, LayerMask.NameToLayer("UI_Model"), LayerMask.NameToLayer("UI_Model"), new Vector3(layer * index + i * 10, 0, 0));
+                UIModelDisplayMgr.Instance.CreateUIModelDisplay(cfgHeros[i].preName, 304, 406, LayerMask.NameToLayer("UI_Model"), LayerMask.NameToLayer("UI_Model"), new Vector3(rowOffset * index + i * 10, 0, 0));
                 UIModelDisplayMgr.Instance.AttachObject(cfgHeros[i].preName, cfgHeros[i].preName, models[i], new Vector3(0, -1.8f, 0));
                 UIModelDisplayMgr.Instance.BindUIFBXSprite(cfgHeros[i].preName, items[i]);
                 items[i].Bind(cfgHeros[i].preName);
@@ -44,7 +44,7 @@ public class SelectItem : MonoBehaviour
         UIEventListener.Get(items[2].gameObject).onClick = OnClickSelect3;
     }
 
-    int layer = 20;
+    int rowOffset = 20;
     public void OnClickSelect1(GameObject go)
     {
         OnClickSelect(go, 0);

@@ -76,12 +76,12 @@ public class SelectSkinPnl : Pnl
         // last row gets two null slots.
         for (int i = 0; i < herosList.Count; i += 3)
         {
-            GameObject gameObject = GameObject.Instantiate(obj);
-            gameObject.transform.parent = grid.transform;
-            gameObject.transform.localScale = Vector3.one;
+            GameObject itemObj = GameObject.Instantiate(obj);
+            itemObj.transform.parent = grid.transform;
+            itemObj.transform.localScale = Vector3.one;
 
-            gameObject.transform.position = Vector3.zero;
-            SelectItem item = gameObject.GetComponent<SelectItem>();
+            itemObj.transform.position = Vector3.zero;
+            SelectItem item = itemObj.GetComponent<SelectItem>();
             // The first argument is one-based, so the rows receive 1, 4, 7.
             item.SetData(i + 1, herosList[i], i + 1 >= herosList.Count ? null : herosList[i + 1], i + 2 >= herosList.Count ? null : herosList[i + 2]);
             selectItems.Add(item);

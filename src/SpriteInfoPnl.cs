@@ -185,11 +185,11 @@ public class SpriteInfoPnl : Pnl
     /// </summary>
     void ResetSpriteSize(UISprite sprite,float size=1f)
     {
-        UISpriteData a = sprite.atlas.GetSprite(sprite.spriteName);
-        if (a != null)
+        UISpriteData data = sprite.atlas.GetSprite(sprite.spriteName);
+        if (data != null)
         {
-            sprite.width = (int)(a.width * size * 0.8);
-            sprite.height = (int)(a.height * size * 0.8);
+            sprite.width = (int)(data.width * size * 0.8);
+            sprite.height = (int)(data.height * size * 0.8);
         }
     }
 }
