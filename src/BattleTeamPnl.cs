@@ -191,7 +191,7 @@ public class BattleTeamPnl : Pnl
         offsetY -= 230;
         notCaughtObj.transform.localPosition = new Vector3(0, offsetY + caughtObj.transform.localPosition.y);
         // Not-caught rows restart from -60 inside notCaughtObj.
-        offsetY = -30 * 2;
+        offsetY = -60;
         List<CfgSprites> notCaught = PlayInfo.Instance.GetNotCaught();
         if (notCaught != null && notCaught.Count > 0)
         {

@@ -241,7 +241,7 @@ public class CollectPnl : Pnl
         // ReadPixels only captures the finished frame after end of frame, so the wait must come
         // first.
         yield return new WaitForEndOfFrame();
-        Rect rect = new Rect(Screen.width * 0, Screen.height * 0, Screen.width * 1, Screen.height * 1);
+        Rect rect = new Rect(0, 0, Screen.width, Screen.height);
 
         Texture2D screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
         screenShot.ReadPixels(rect, 0, 0);
@@ -256,7 +256,7 @@ public class CollectPnl : Pnl
         captureImg.transform.localScale = Vector3.one * .8f;
         TweenScale ts = captureImg.gameObject.AddComponent<TweenScale>();
         ts.duration = 1f;
-        ts.from = Vector3.one * 8e-1f;
+        ts.from = Vector3.one * .8f;
         ts.to = Vector3.zero;
         ts.PlayForward();
         TweenPosition tp = captureImg.gameObject.AddComponent<TweenPosition>();

@@ -46,7 +46,7 @@ public class PlayerControl : MonoBehaviour
 
         GameObject effectObj = GameObject.Instantiate(AssetsManager.LoadResource<GameObject>("Particles/quan1"));
         effectObj.transform.parent = modelObj.transform;
-        effectObj.transform.localPosition = Vector3.up * 0;
+        effectObj.transform.localPosition = Vector3.zero;
         effectObj.transform.localScale = Vector3.one * 30;
         effectObj.SetActive(false);
 

@@ -11,8 +11,8 @@ public class SelectItem : MonoBehaviour
     GameObject[] models;
     int index;
     /// <summary>
-    /// datas[0] is the row index and datas[1..3] are the heroes; items must hold at least three
-    /// entries.
+    /// datas[0] is the row index and datas[1..3] are the heroes, null for an empty slot; items must
+    /// hold at least three entries.
     /// </summary>
     public void SetData(params object[] datas)
     {
@@ -21,9 +21,9 @@ public class SelectItem : MonoBehaviour
         cfgHeros = new CfgHeros[items.Length];
         models = new GameObject[items.Length];
 
-        cfgHeros[0] = datas[0] == null ? null : (CfgHeros)datas[1];
-        cfgHeros[1] = datas[1] == null ? null : (CfgHeros)datas[2];
-        cfgHeros[2] = datas[2] == null ? null : (CfgHeros)datas[3];
+        cfgHeros[0] = (CfgHeros)datas[1];
+        cfgHeros[1] = (CfgHeros)datas[2];
+        cfgHeros[2] = (CfgHeros)datas[3];
 
         for (int i = 0; i < cfgHeros.Length; i++)
         {
