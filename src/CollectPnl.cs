@@ -91,8 +91,8 @@ public class CollectPnl : Pnl
         IsCapture = false;
         isCaughtSuccess = false;
         effectObj.SetActive(false);
-        // The Collect scene object is created once and then reused; SetData needs it in place
-        // before it runs.
+        // The Collect scene object is created whenever it is missing, as Close destroys it; SetData
+        // needs it in place before it runs.
         if (collect == null)
         {
             CreateCollect();
@@ -112,8 +112,7 @@ public class CollectPnl : Pnl
         waitDos.Clear();
         if (spModel != null)
             GameObject.Destroy(spModel);
-        // Close destroys collect but leaves the field set, so after a reopen the null check in
-        // Open sees the destroyed object and skips CreateCollect.
+        // A destroyed collect compares equal to null, so the next Open creates a fresh one.
         if (collect != null)
         {
             GameObject.Destroy(collect.gameObject);
